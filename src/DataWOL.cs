@@ -309,7 +309,7 @@ namespace WOL
                 throw new Exception(Strings.ErrorIp);
 
             // With a mask, the address must be a literal IP, and the packet goes to that subnet's
-            // broadcast address; without a mask, a host name is allowed.
+            // broadcast address; without a mask, a host name or an IP is allowed, with a dot in it.
             if (!string.IsNullOrWhiteSpace(subnetMask))
             {
                 #region //OBLICZ BROADCAST
@@ -343,7 +343,7 @@ namespace WOL
             {
                 #region //ZWYKŁY ADRES
             if (!IpOrHost.Contains(".") ||
-                (!Uri.CheckSchemeName(IpOrHost)))
+                (Uri.CheckHostName(IpOrHost) == UriHostNameType.Unknown))
             {
                     throw new Exception(Strings.ErrorIp);
             }
