@@ -169,9 +169,10 @@ namespace WOL
         public static void ClearAndSave()
         {
             NullCheck();
-            // Clears only the in-memory settings: NeedToSave is not set, so Save writes nothing
-            // until another change is made.
+            // Clears the settings and writes the cleared store at once.
             IsoStoSet.Clear();
+            IsoStoSet.Save();
+            NeedToSave = false;
         }
     }
 }
