@@ -53,10 +53,9 @@ namespace WOL
                         itm_edit = i;
                         itm_context.Name = i.Name;
                         itm_context.Image = i.Image;
-                        // A new collection holds the same DataWOL objects, so adding or removing
-                        // entries leaves the stored item alone, but field edits made through
-                        // Button_edit_Completed do reach it before Save.
-                        itm_context.Data = new System.Collections.ObjectModel.ObservableCollection<DataWOL>(i.Data);
+                        // A new collection holds copies of the DataWOL objects, so adding,
+                        // removing or editing entries leaves the stored item alone until Save.
+                        itm_context.Data = new System.Collections.ObjectModel.ObservableCollection<DataWOL>(i.Data.Select(d => new DataWOL() { Address = d.Address, MAC = d.MAC, Port = d.Port, SubNetMask = d.SubNetMask }));
                     }
                 }
                 // The query is cleared so that coming back to this page does not load the item
