@@ -173,6 +173,12 @@ namespace WOL
         void t_Tick(object sender, EventArgs e)
         {
             NotifyPropertyChanged("StatusToIsIndet");
+            // Once the send is over, the timer stops; the next ChangeState starts a new one.
+            if (!StatusToIsIndet)
+            {
+                timer.Stop();
+                timer = null;
+            }
         }
 
         /// <summary>

@@ -153,7 +153,9 @@ namespace WOL
 
         private void PhoneApplicationPage_Loaded(object sender, RoutedEventArgs e)
         {
-            banner();
+            // Loaded fires again on each return to the page; the banner is added once.
+            if (br == null)
+                banner();
         }
 
         public static void OpenMarket()

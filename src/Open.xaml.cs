@@ -38,11 +38,12 @@ namespace WOL
                     if (i.ID == id)
                     {
                         itm = i;
-                        // If ContentPanel exists already, the Send control is added here and ToAdd
-                        // stops Loaded from adding a second one.
+                        // If ContentPanel exists already, the Send control is added here, in place of
+                        // the one of an earlier visit, and ToAdd stops Loaded from adding a second one.
                         if (ContentPanel != null)
                         {
                             ToAdd = false;
+                            ContentPanel.Children.Clear();
                             ContentPanel.Children.Add(new Send(ref itm));
                         }
                     }
@@ -61,7 +62,8 @@ namespace WOL
             {
                 ContentPanel.Children.Add(new Send(ref itm));
             }
-            banner();
+            if (br == null)
+                banner();
         }
 
         /// <summary>

@@ -53,8 +53,14 @@ namespace System.Windows.Threading
             timer = new Timer(_ => Deployment.Current.Dispatcher.BeginInvoke(() =>
             {
                 EventHandler tick = Tick;
-                if (tick != null) tick(this, EventArgs.Empty);
+                if (tick != null && timer != null) tick(this, EventArgs.Empty);
             }), null, Interval, Interval);
+        }
+
+        public void Stop()
+        {
+            timer.Dispose();
+            timer = null;
         }
     }
 }

@@ -1,4 +1,6 @@
 using System.Collections.ObjectModel;
+using System.IO;
+using System.IO.IsolatedStorage;
 using System.Linq;
 using Xunit;
 
@@ -30,6 +32,13 @@ namespace WOL.Tests
 
             Assert.True(Settings.RemoveOne(key, true));
             Assert.False(Settings.Contains(key));
+
+            // ClearAndSave empties the file too, so the device list does not come back next start.
+            Settings.StoreOne(key, model, true);
+            Settings.ClearAndSave();
+            using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForAssembly())
+            using (StreamReader file = new StreamReader(store.OpenFile("__ApplicationSettings", FileMode.Open)))
+                Assert.DoesNotContain(key, file.ReadToEnd());
         }
     }
 }
