@@ -107,9 +107,7 @@ namespace WOL
                 br.Tap += new EventHandler<System.Windows.Input.GestureEventArgs>(txt_Tap);
 
 
-                AdControl adControl;
-
-                adControl = new AdControl("YOUR_AD_APPLICATION_ID", "YOUR_AD_UNIT_ID", true)
+                AdControl adControl = new AdControl(MainPage.AppID, MainPage.UnitID, true)
                 {
                     Height = 80.0,
                     Width = 480.0,
