@@ -103,7 +103,7 @@ namespace WOL
                 {
                     // Pinned tiles are matched by the ID that MenuItem_pin_Click puts at the end
                     // of "/Open.xaml?key=".
-                    var shellTile = ShellTile.ActiveTiles.First(x => ((Uri)x.NavigationUri).ToString().EndsWith(bt.ID.ToString()));
+                    var shellTile = ShellTile.ActiveTiles.First(x => x.NavigationUri.ToString().EndsWith(bt.ID.ToString()));
                     if (shellTile != null)
                     {
                         shellTile.Delete();
