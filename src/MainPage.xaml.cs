@@ -50,15 +50,15 @@ namespace WOL
         /// </summary>
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            var bt = (sender as Button).DataContext as ItemViewModel;
-            if (bt == null || bt.Data == null || bt.Data.Count < 1)
+            var item = (sender as Button).DataContext as ItemViewModel;
+            if (item == null || item.Data == null || item.Data.Count < 1)
             {
                 MessageBox.Show(Strings.NoAddress);
-                NavigationService.Navigate(new Uri("/Manage.xaml?key=" + bt.ID, UriKind.Relative));
+                NavigationService.Navigate(new Uri("/Manage.xaml?key=" + item.ID, UriKind.Relative));
                 return;
             }
             MyPrompt prompt = new MyPrompt();
-            prompt.SetBody(new WOL.Controls.Send(ref bt), VerticalAlignment.Center, HorizontalAlignment.Center);
+            prompt.SetBody(new WOL.Controls.Send(ref item), VerticalAlignment.Center, HorizontalAlignment.Center);
             prompt.Show();
         }
 
@@ -69,19 +69,19 @@ namespace WOL
 
         private void MenuItem_pin_Click(object sender, RoutedEventArgs e)
         {
-            var bt = (sender as Microsoft.Phone.Controls.MenuItem).DataContext as ItemViewModel;
-            if (bt != null)
+            var item = (sender as Microsoft.Phone.Controls.MenuItem).DataContext as ItemViewModel;
+            if (item != null)
             {
-                AddDetails("WakeUp " + bt.Name, bt.Image, "/Open.xaml?key=" + bt.ID);
+                AddDetails("WakeUp " + item.Name, item.Image, "/Open.xaml?key=" + item.ID);
             }
         }
 
         private void MenuItem_edit_Click(object sender, RoutedEventArgs e)
         {
-            var bt = (sender as Microsoft.Phone.Controls.MenuItem).DataContext as ItemViewModel;
-            if (bt != null)
+            var item = (sender as Microsoft.Phone.Controls.MenuItem).DataContext as ItemViewModel;
+            if (item != null)
             {
-                NavigationService.Navigate(new Uri("/Manage.xaml?key=" + bt.ID, UriKind.Relative));
+                NavigationService.Navigate(new Uri("/Manage.xaml?key=" + item.ID, UriKind.Relative));
             }
         }
 
@@ -89,21 +89,21 @@ namespace WOL
         {
             try
             {
-                var bt = (sender as Microsoft.Phone.Controls.MenuItem).DataContext as ItemViewModel;
-                if (bt == null) return;
-                MessageBoxResult result = MessageBox.Show(Strings.Sure, Strings.Delete + " " + bt.Name, MessageBoxButton.OKCancel);
+                var item = (sender as Microsoft.Phone.Controls.MenuItem).DataContext as ItemViewModel;
+                if (item == null) return;
+                MessageBoxResult result = MessageBox.Show(Strings.Sure, Strings.Delete + " " + item.Name, MessageBoxButton.OKCancel);
                 if (result != MessageBoxResult.OK)
                 {
                     return;
                 }
-                App.ViewModel.Items.Remove(bt);
+                App.ViewModel.Items.Remove(item);
                 // The first active tile is always the application's own tile, so more than one
                 // means at least one entry is pinned.
                 if (ShellTile.ActiveTiles.Count() > 1)
                 {
                     // Pinned tiles are matched by the ID that MenuItem_pin_Click puts at the end
                     // of "/Open.xaml?key=".
-                    var shellTile = ShellTile.ActiveTiles.First(x => x.NavigationUri.ToString().EndsWith(bt.ID.ToString()));
+                    var shellTile = ShellTile.ActiveTiles.First(x => x.NavigationUri.ToString().EndsWith(item.ID.ToString()));
                     if (shellTile != null)
                     {
                         shellTile.Delete();
